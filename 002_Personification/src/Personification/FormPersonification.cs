@@ -61,6 +61,7 @@ namespace Personification
 		private System.Windows.Forms.Label lblDifficulty;
 		private System.Windows.Forms.ComboBox comboDifficulty;
 		private System.Windows.Forms.Button btnEditServerSettings;
+		private System.Windows.Forms.Button btnEdit;
 		
 		public FormPersonification()
 		{
@@ -93,7 +94,7 @@ namespace Personification
 				if (key.GetValue("Language") != null)
 					Language = key.GetValue("Language").ToString();
 				else
-					key.SetValue("uk", "uk");
+					key.SetValue("Language", "uk");
 			}
 			catch (System.Security.SecurityException e)
 			{
@@ -170,6 +171,7 @@ namespace Personification
 			this.comboDifficulty = new System.Windows.Forms.ComboBox();
 			this.lblDifficulty = new System.Windows.Forms.Label();
 			this.btnEditServerSettings = new System.Windows.Forms.Button();
+			this.btnEdit = new System.Windows.Forms.Button();
 			((System.ComponentModel.ISupportInitialize)(this.errorProvider1)).BeginInit();
 			this.SuspendLayout();
 			// 
@@ -188,6 +190,7 @@ namespace Personification
 			// comboLessons
 			// 
 			resources.ApplyResources(this.comboLessons, "comboLessons");
+			this.comboLessons.Name = "comboLessons";
 			this.errorProvider1.SetIconAlignment(this.comboLessons, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("comboLessons.IconAlignment"))));
 			this.comboLessons.DropDownClosed += new System.EventHandler(this.comboLessons_DropDownClosed);
 			this.comboLessons.DropDown += new System.EventHandler(this.comboLessons_DropDown);
@@ -195,39 +198,46 @@ namespace Personification
 			// lblClass
 			// 
 			resources.ApplyResources(this.lblClass, "lblClass");
+			this.lblClass.Name = "lblClass";
 			this.errorProvider1.SetIconAlignment(this.lblClass, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("lblClass.IconAlignment"))));
 			// 
 			// lblUser
 			// 
 			resources.ApplyResources(this.lblUser, "lblUser");
+			this.lblUser.Name = "lblUser";
 			this.errorProvider1.SetIconAlignment(this.lblUser, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("lblUser.IconAlignment"))));
 			// 
 			// lblLesson
 			// 
 			resources.ApplyResources(this.lblLesson, "lblLesson");
+			this.lblLesson.Name = "lblLesson";
 			this.errorProvider1.SetIconAlignment(this.lblLesson, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("lblLesson.IconAlignment"))));
 			// 
 			// radioUkr
 			// 
 			resources.ApplyResources(this.radioUkr, "radioUkr");
+			this.radioUkr.Name = "radioUkr";
 			this.errorProvider1.SetIconAlignment(this.radioUkr, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("radioUkr.IconAlignment"))));
 			this.radioUkr.CheckedChanged += new System.EventHandler(this.radioButtonUA_Checked);
 			// 
 			// radioRus
 			// 
 			resources.ApplyResources(this.radioRus, "radioRus");
+			this.radioRus.Name = "radioRus";
 			this.errorProvider1.SetIconAlignment(this.radioRus, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("radioRus.IconAlignment"))));
 			this.radioRus.CheckedChanged += new System.EventHandler(this.radioButtonRU_CheckedChanged);
 			// 
 			// radioEng
 			// 
 			resources.ApplyResources(this.radioEng, "radioEng");
+			this.radioEng.Name = "radioEng";
 			this.errorProvider1.SetIconAlignment(this.radioEng, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("radioEng.IconAlignment"))));
 			this.radioEng.CheckedChanged += new System.EventHandler(this.radioButtonEN_CheckedChanged);
 			// 
 			// btnCancel
 			// 
 			resources.ApplyResources(this.btnCancel, "btnCancel");
+			this.btnCancel.Name = "btnCancel";
 			this.errorProvider1.SetIconAlignment(this.btnCancel, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("btnCancel.IconAlignment"))));
 			this.btnCancel.Image = global::Personification.Properties.Resources.Cancel;
 			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
@@ -235,12 +245,14 @@ namespace Personification
 			// btnRun
 			// 
 			resources.ApplyResources(this.btnRun, "btnRun");
+			this.btnRun.Name = "btnRun";
 			this.errorProvider1.SetIconAlignment(this.btnRun, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("btnRun.IconAlignment"))));
 			this.btnRun.Click += new System.EventHandler(this.btnRun_Click);
 			// 
 			// comboClass
 			// 
 			resources.ApplyResources(this.comboClass, "comboClass");
+			this.comboClass.Name = "comboClass";
 			this.errorProvider1.SetError(this.comboClass, resources.GetString("comboClass.Error"));
 			this.errorProvider1.SetIconAlignment(this.comboClass, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("comboClass.IconAlignment"))));
 			this.comboClass.SelectedIndexChanged += new System.EventHandler(this.comboClass_SelectedIndexChanged);
@@ -255,23 +267,33 @@ namespace Personification
 			// comboDifficulty
 			// 
 			resources.ApplyResources(this.comboDifficulty, "comboDifficulty");
+			this.comboDifficulty.Name = "comboDifficulty";
 			this.comboDifficulty.DropDownClosed += new System.EventHandler(this.comboDifficulty_DropDownClosed);
 			// 
 			// lblDifficulty
 			// 
 			resources.ApplyResources(this.lblDifficulty, "lblDifficulty");
+			this.lblDifficulty.Name = "lblDifficulty";
 			// 
 			// btnEditServerSettings
 			// 
 			this.btnEditServerSettings.Image = global::Personification.Properties.Resources.Edit;
 			resources.ApplyResources(this.btnEditServerSettings, "btnEditServerSettings");
+			this.btnEditServerSettings.Name = "btnEditServerSettings";
 			this.btnEditServerSettings.Click += new System.EventHandler(this.btnEditServerSettings_Click);
+			// 
+			// btnEdit
+			// 
+			resources.ApplyResources(this.btnEdit, "btnEdit");
+			this.btnEdit.Name = "btnEdit";
+			this.btnEdit.Click += new System.EventHandler(this.btnEdit_Click);
 			// 
 			// FormPersonification
 			// 
 			this.AcceptButton = this.btnRun;
 			resources.ApplyResources(this, "$this");
 			this.CancelButton = this.btnCancel;
+			this.Controls.Add(this.btnEdit);
 			this.Controls.Add(this.btnEditServerSettings);
 			this.Controls.Add(this.lblDifficulty);
 			this.Controls.Add(this.comboDifficulty);
@@ -451,6 +473,7 @@ namespace Personification
 			// calls.
 			classes = new StringCollection();
 			users = new StringCollection();
+			comboDifficulty.Items.Clear();
 			comboDifficulty.Items.AddRange(GetDifficulties());
 
 	        RegistryKey key;
@@ -481,7 +504,7 @@ namespace Personification
 			// Preloads the users and lessons of the first class. The combo lists themselves fill
 			// only through the selection events.
 			users = GetUsers(classes[0]);
-			fileNames = GetLessons(classes[0], users[0]);
+			fileNames = users.Count > 0 ? GetLessons(classes[0], users[0]) : new StringCollection();
 			foreach (string itm in classes)
 				comboClass.Items.Add(itm);
 		}
@@ -508,6 +531,8 @@ namespace Personification
 				// server.
 				key.SetValue("IP", isLocal ? "(local)" : LastValidIP);
 				if (!isLocal) key.SetValue("LastValidIP", LastValidIP);
+				// Closing writes the values out at once, before the calling window reads them.
+				key.Close();
 
 				key = Registry.CurrentUser.OpenSubKey("Software\\SelviLix\\VBL10\\User", true);
 				if (key == null) 
@@ -521,6 +546,7 @@ namespace Personification
 				// Stored as two letters, for example "ru-RU" gives "ru", matching the cases the
 				// constructor switches on.
 				key.SetValue("Language", Translator.currentCulture.Name.Substring(0,2));
+				key.Close();
 			}
 			catch (System.Security.SecurityException exc)
 			{
@@ -641,6 +667,7 @@ namespace Personification
 			{
 				comboDifficulty.SelectedIndex = 0;
 				_dif = comboDifficulty.Text;
+				copybookPath = dataPath + @"\" + Lang + @"\" + _dif + @"\Copybooks";
 			}
 		}
 
@@ -655,6 +682,7 @@ namespace Personification
 			{
 				comboDifficulty.SelectedIndex = 0;
 				_dif = comboDifficulty.Text;
+				copybookPath = dataPath + @"\" + Lang + @"\" + _dif + @"\Copybooks";
 			}
 		}
 
@@ -664,7 +692,7 @@ namespace Personification
 			// notice.
 			if (radioEng.Checked)
 			{
-				radioUkr.Select();
+				radioUkr.Checked = true;
 				MessageBox.Show(Translator.resMan.GetString("EngLangAlert", Translator.currentCulture), "Personificattion.Admin", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 		}
@@ -684,6 +712,23 @@ namespace Personification
                 InitializeClassesUsersLessons();
 				this.btnRun.Enabled = false;
 			}
+		}
+
+		private void btnEdit_Click(object sender, EventArgs e)
+		{
+			DialogResult result = new FormEdit().ShowDialog();
+			// FormEdit has pointed the translator at its own resources.
+			Translator.resMan = new System.Resources.ResourceManager("Personification.FormPersonification", System.Reflection.Assembly.GetExecutingAssembly()); 
+			if (result != DialogResult.OK)
+				return;
+			// The roster is written back the way it is read: on the LAN only while the server
+			// grants use of users.xml.
+			if (!isLocal)
+				if (!_client.IsXmlAvailable("CanUse_users.xml")) return;
+			_document.Save(dataPath + @"\users.xml");
+			if (!isLocal) _client.EndUseXml("EndUse_users.xml");
+			InitializeClassesUsersLessons();
+			this.btnRun.Enabled = false;
 		}
 	}
 }

@@ -24,6 +24,7 @@ namespace Personification
         private Button btnAddLesson;
         private Button btnDelLesson;
         private Button btnOK;
+        private Button btnCancel;
 
         private Label lblClasses;
         private Label lblUsers;
@@ -69,6 +70,7 @@ namespace Personification
             this.btnAddLesson = new System.Windows.Forms.Button();
             this.btnDelLesson = new System.Windows.Forms.Button();
             this.btnOK = new System.Windows.Forms.Button();
+            this.btnCancel = new System.Windows.Forms.Button();
             this.lblClasses = new System.Windows.Forms.Label();
             this.lblUsers = new System.Windows.Forms.Label();
             this.lblLessons = new System.Windows.Forms.Label();
@@ -170,6 +172,14 @@ namespace Personification
             this.btnOK.Name = "btnOK";
             this.btnOK.UseVisualStyleBackColor = true;
             // 
+            // btnCancel
+            // 
+            this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;
+            resources.ApplyResources(this.btnCancel, "btnCancel");
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.UseVisualStyleBackColor = true;
+            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
+            // 
             // lblClasses
             // 
             resources.ApplyResources(this.lblClasses, "lblClasses");
@@ -213,6 +223,7 @@ namespace Personification
             this.Controls.Add(this.lblLessons);
             this.Controls.Add(this.lblUsers);
             this.Controls.Add(this.lblClasses);
+            this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.btnOK);
             this.Controls.Add(this.btnDelLesson);
             this.Controls.Add(this.btnDelUser);
