@@ -473,6 +473,7 @@ namespace Personification
 			// calls.
 			classes = new StringCollection();
 			users = new StringCollection();
+			fileNames = new StringCollection();
 			comboDifficulty.Items.Clear();
 			comboDifficulty.Items.AddRange(GetDifficulties());
 
@@ -504,7 +505,7 @@ namespace Personification
 			// Preloads the users and lessons of the first class. The combo lists themselves fill
 			// only through the selection events.
 			users = GetUsers(classes[0]);
-			fileNames = users.Count > 0 ? GetLessons(classes[0], users[0]) : new StringCollection();
+			if (users.Count > 0) fileNames = GetLessons(classes[0], users[0]);
 			foreach (string itm in classes)
 				comboClass.Items.Add(itm);
 		}
