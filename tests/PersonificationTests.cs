@@ -77,7 +77,7 @@ namespace Tests
                 Ui.Raise(Ui.Get<ComboBox>(form, "comboUsers"), "DropDown");
                 Assert.Equal("Необхідно обрати клас", errors.GetError(comboClass));
 
-                Ui.Get<ComboBox>(form, "comboClass").SelectedIndex = 0;
+                comboClass.SelectedIndex = 0;
                 Ui.Raise(Ui.Get<ComboBox>(form, "comboDifficulty"), "DropDownClosed");
                 Assert.False(run.Enabled);
                 Choose(form);

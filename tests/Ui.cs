@@ -137,11 +137,11 @@ namespace Tests
         }
 
         /// <summary>The launcher as it opens, working locally.</summary>
-        public static FormPersonification Launcher(string language = "uk")
+        public static FormPersonification Launcher()
         {
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\SelviLix\\VBL10"))
                 key.SetValue("LastValidIP", "(local)");
-            using (RegistryKey key = User()) key.SetValue("Language", language);
+            using (RegistryKey key = User()) key.SetValue("Language", "uk");
             var form = new FormPersonification();
             form.Show();
             Application.DoEvents();
