@@ -1,8 +1,10 @@
+extern alias VBL;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using GarneTra.VBL10.Common;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Tests
@@ -13,8 +15,11 @@ namespace Tests
     /// </summary>
     public class ClientClassTests
     {
-        /// <summary>A listener on this machine that keeps what it reads and answers with reply.</summary>
-        static TcpListener Listen(string reply, StringBuilder received)
+        /// <summary>
+        /// A listener on this machine that keeps what it reads and answers each message with the
+        /// next reply.
+        /// </summary>
+        static TcpListener Listen(StringBuilder received, params string[] replies)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -24,10 +29,13 @@ namespace Tests
                 {
                     NetworkStream stream = client.GetStream();
                     var buffer = new byte[1024];
-                    int count = stream.Read(buffer, 0, buffer.Length);
-                    lock (received) received.Append(Encoding.UTF8.GetString(buffer, 0, count));
-                    byte[] answer = Encoding.UTF8.GetBytes(reply);
-                    stream.Write(answer, 0, answer.Length);
+                    foreach (string reply in replies)
+                    {
+                        int count = stream.Read(buffer, 0, buffer.Length);
+                        lock (received) received.Append(Encoding.UTF8.GetString(buffer, 0, count));
+                        byte[] answer = Encoding.UTF8.GetBytes(reply);
+                        stream.Write(answer, 0, answer.Length);
+                    }
                     Thread.Sleep(2000);
                 }
             }) { IsBackground = true }.Start();
@@ -58,13 +66,25 @@ namespace Tests
             Ui.Run(() =>
             {
                 var received = new StringBuilder();
-                ClientClass client = Client(Listen("Ні", received));
+                ClientClass client = Client(Listen(received, "Ні"));
                 Assert.True(client.Connect());
                 Assert.False(client.IsAvaliable(new DoWorkerStructure { message = "CanUse_users.xml", isNeedAnswer = true }));
                 Assert.Equal("CanUse_users.xml", received.ToString());
 
-                client = Client(Listen("", new StringBuilder()));
+                client = Client(Listen(new StringBuilder(), ""));
                 Assert.True(client.IsAvaliable(new DoWorkerStructure { message = "EndUse_users.xml", isNeedAnswer = false }));
+            });
+        }
+
+        [Fact]
+        public void RetryThatTheServerGrantsMakesTheFileAvailable()
+        {
+            Ui.Run(() =>
+            {
+                TcpListener listener = Listen(new StringBuilder(), "Ні", "Ні", "Ні", "Ні", "Ні", "Юзай");
+                var client = new VBL::GarneTra.VBL10.Common.ClientClass { IP = IPAddress.Loopback.ToString(), Port = ((IPEndPoint)listener.LocalEndpoint).Port };
+                Ui.Script(Ui.Answer(DialogResult.Yes));
+                Assert.True(client.IsXmlAvailable("CanUse_users.xml"));
             });
         }
 
@@ -74,7 +94,7 @@ namespace Tests
             Ui.Run(() =>
             {
                 var received = new StringBuilder();
-                Client(Listen("", received)).EndUseXml("EndUse_users.xml");
+                Client(Listen(received, "")).EndUseXml("EndUse_users.xml");
                 lock (received) Assert.Equal("EndUse_users.xml", received.ToString());
             });
         }

@@ -117,9 +117,9 @@ namespace Tests
                 string data = Ui.Data(Roster, "uk/Легкий", "ru/Простой/Copybooks/5-А/Іван_Copybook");
                 File.WriteAllText(Path.Combine(data, "ru/Простой/Copybooks/5-А/Іван_Copybook/урок.html"), "");
                 var form = Ui.Launcher();
-                Ui.Get<RadioButton>(form, "radioRus").Checked = true;
                 Ui.Get<ComboBox>(form, "comboClass").SelectedIndex = 0;
                 Ui.Get<ComboBox>(form, "comboUsers").SelectedIndex = 0;
+                Ui.Get<RadioButton>(form, "radioRus").Checked = true;
                 Assert.Equal(new[] { "урок" }, Ui.Items(form, "comboLessons"));
                 Assert.Equal("Класс", Ui.Get<Label>(form, "lblClass").Text);
                 Assert.Equal("Отмена", Ui.Get<Button>(form, "btnCancel").Text);
@@ -130,6 +130,28 @@ namespace Tests
                 Ui.Get<RadioButton>(form, "radioEng").Checked = true;
                 Assert.True(Ui.Get<RadioButton>(form, "radioUkr").Checked);
                 Assert.Equal("Клас", Ui.Get<Label>(form, "lblClass").Text);
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void OtherDifficultyListsItsLessons()
+        {
+            Ui.Run(() =>
+            {
+                Lessons();
+                Directory.CreateDirectory(Path.Combine(Application.StartupPath, "data/uk/Важкий/Copybooks/5-А/Олена_Copybook"));
+                File.WriteAllText(Path.Combine(Application.StartupPath, "data/uk/Важкий/Copybooks/5-А/Олена_Copybook/урок2.html"), "");
+                var form = Ui.Launcher();
+                Choose(form);
+                var difficulty = Ui.Get<ComboBox>(form, "comboDifficulty");
+                difficulty.SelectedItem = "Легкий";
+                Ui.Raise(difficulty, "DropDownClosed");
+                Assert.Equal(new[] { "урок1" }, Ui.Items(form, "comboLessons"));
+                difficulty.SelectedItem = "Важкий";
+                Ui.Raise(difficulty, "DropDownClosed");
+                Assert.Equal(new[] { "урок2" }, Ui.Items(form, "comboLessons"));
+                Assert.Equal("Важкий", FormPersonification._dif);
                 form.Close();
             });
         }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -66,6 +67,60 @@ namespace Tests
                 foreach (string level in Levels)
                     Assert.True(File.Exists(Data(level + "/Copybooks/5-А/Олена_Copybook/content.html")), level);
                 Assert.NotNull(FormPersonification.Document.SelectSingleNode("/Classes/Class[@id='5-А']/User[@name='Олена']"));
+                edit.Close();
+            });
+        }
+
+        [Fact]
+        public void UserIsAddedWhereALevelHasNoTemplatesAndRefusedWithNoClass()
+        {
+            Ui.Run(() =>
+            {
+                FormEdit edit = Editor();
+                Directory.Delete(Data("uk/Важкий/Copybooks/Templates"), true);
+                Ui.Get<TextBox>(edit, "txtBoxUser").Text = "Олена";
+                Ui.Click(edit, "btnAddUser");
+                foreach (string level in Levels)
+                    Assert.True(Directory.Exists(Data(level + "/Copybooks/5-А/Олена_Copybook")), level);
+                Assert.Equal("", Ui.Get<TextBox>(edit, "txtBoxUser").Text);
+
+                Ui.Get<ListBox>(edit, "listBoxClasses").SelectedIndex = -1;
+                Ui.Get<TextBox>(edit, "txtBoxUser").Text = "Петро";
+                bool told = false;
+                Ui.Script(() =>
+                {
+                    Action answer = Ui.Answer(DialogResult.OK)();
+                    return answer == null ? null : (Action)(() => { told = true; answer(); });
+                });
+                Ui.Click(edit, "btnAddUser");
+                Assert.True(told);
+                Assert.Null(FormPersonification.Document.SelectSingleNode("//User[@name='Петро']"));
+                edit.Close();
+            });
+        }
+
+        [Fact]
+        public void NamesWithAnApostropheAreListedAndDeleted()
+        {
+            Ui.Run(() =>
+            {
+                FormEdit edit = Editor();
+                Ui.Get<TextBox>(edit, "txtBoxUser").Text = "Мар'яна";
+                Ui.Click(edit, "btnAddUser");
+                Ui.Get<ListBox>(edit, "listBoxUsers").SelectedItem = "Мар'яна";
+                Ui.Script(Ui.Answer(DialogResult.Yes));
+                Ui.Click(edit, "btnDelUser");
+                Assert.Null(FormPersonification.Document.SelectSingleNode("//User[@name=\"Мар'яна\"]"));
+                Assert.False(Directory.Exists(Data("uk/Легкий/Copybooks/5-А/Мар'яна_Copybook")));
+
+                Ui.Get<TextBox>(edit, "txtBoxClass").Text = "Кур'єри";
+                Ui.Click(edit, "btnAddClass");
+                Ui.Get<TextBox>(edit, "txtBoxUser").Text = "Іван";
+                Ui.Click(edit, "btnAddUser");
+                Assert.Equal(new[] { "Іван" }, FormPersonification.GetUsers("Кур'єри").Cast<string>());
+                Ui.Script(Ui.Answer(DialogResult.No));
+                Ui.Click(edit, "btnDelClass");
+                Assert.Null(FormPersonification.Document.SelectSingleNode("//Class[@id=\"Кур'єри\"]"));
                 edit.Close();
             });
         }

@@ -86,6 +86,7 @@ namespace Personification
 					PortComp = key.GetValue("Port").ToString();
 				else
 					key.SetValue("Port", PortComp);
+				key.Close();
 			
 
 				key = Registry.CurrentUser.OpenSubKey("Software\\SelviLix\\VBL10\\User", true);
@@ -95,6 +96,7 @@ namespace Personification
 					Language = key.GetValue("Language").ToString();
 				else
 					key.SetValue("Language", "uk");
+				key.Close();
 			}
 			catch (System.Security.SecurityException e)
 			{
@@ -392,12 +394,21 @@ namespace Personification
 		{
 			users.Clear();
 
-			XmlNode node = _document.SelectSingleNode("/Classes/Class[@id='" + classID + "']");
+			XmlNode node = _document.SelectSingleNode("/Classes/Class[@id=" + XPathLiteral(classID) + "]");
 
 			if (node != null)
 				foreach(XmlElement elem in node.ChildNodes)
 					users.Add(elem.GetAttribute("name"));
 			return users;
+		}
+
+		/// <summary>
+		/// A name as an XPath string. XPath has no escape inside quotes, so an apostrophe, as in
+		/// "Мар'яна", is joined in with concat().
+		/// </summary>
+		public static string XPathLiteral(string text)
+		{
+			return text.Contains("'") ? "concat('" + text.Replace("'", "', \"'\", '") + "')" : "'" + text + "'";
 		}
 
 		/// <summary>
@@ -480,6 +491,7 @@ namespace Personification
 	        RegistryKey key;
 			key = Registry.CurrentUser.OpenSubKey("Software\\SelviLix\\VBL10\\User"); 
 			string userLang = key.GetValue("Language").ToString();
+			key.Close();
 			switch (userLang)
 			{
 				case "uk":
@@ -499,6 +511,8 @@ namespace Personification
 				copybookPath = dataPath + @"\" + Lang + @"\" + _dif + @"\Copybooks";
 			}
 			comboClass.Items.Clear();
+			comboUsers.Items.Clear();
+			comboLessons.Items.Clear();
 			classes = this.GetClasses();
 			if (classes == null || classes.Count == 0)
 				return;
@@ -641,6 +655,10 @@ namespace Personification
 
 		private void comboDifficulty_DropDownClosed(object sender, EventArgs e)
 		{
+			// Lessons lie in a folder of each level, so the chosen pupil's list is read again.
+			_dif = comboDifficulty.Text;
+			copybookPath = dataPath + @"\" + Lang + @"\" + _dif + @"\Copybooks";
+			comboUsers_SelectedIndexChanged(sender, e);
 			ValidateRunBtn();
 		}
 
@@ -669,6 +687,7 @@ namespace Personification
 				comboDifficulty.SelectedIndex = 0;
 				_dif = comboDifficulty.Text;
 				copybookPath = dataPath + @"\" + Lang + @"\" + _dif + @"\Copybooks";
+				comboUsers_SelectedIndexChanged(sender, e);
 			}
 		}
 
@@ -684,6 +703,7 @@ namespace Personification
 				comboDifficulty.SelectedIndex = 0;
 				_dif = comboDifficulty.Text;
 				copybookPath = dataPath + @"\" + Lang + @"\" + _dif + @"\Copybooks";
+				comboUsers_SelectedIndexChanged(sender, e);
 			}
 		}
 

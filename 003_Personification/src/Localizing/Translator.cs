@@ -12,8 +12,9 @@ namespace Localizing
         #endregion
         #region Methods
         /// <summary>
-        /// Walks the controls recursively and sets each Text from the resource "&lt;Name&gt;.Text".
-        /// A missing key leaves the text unchanged, and resMan must be set before the call.
+        /// Walks the controls recursively and sets each Text from the resource "&lt;Name&gt;.Text",
+        /// and the form's title from "$this.Text". A missing key leaves the text unchanged, and
+        /// resMan must be set before the call.
         /// </summary>
         public static void Translate(Control.ControlCollection conteiner)
         {
@@ -26,7 +27,9 @@ namespace Localizing
                 if(t.HasChildren)
                     Translate(t.Controls);
             }
-            conteiner.Owner.Text = resMan.GetString("$this.Text" , currentCulture);
+            string title = resMan.GetString("$this.Text" , currentCulture);
+            if(title != null && conteiner.Owner is Form)
+                conteiner.Owner.Text = title;
         }
         #endregion
 

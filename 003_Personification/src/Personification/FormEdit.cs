@@ -383,7 +383,7 @@ namespace Personification
         {
             // The class node leaves the document before the question is asked, so the answer
             // decides only whether the class's copybook folder is deleted.
-            XmlNode node = document.SelectSingleNode(String.Format("/Classes/Class[@id='{0}']",listBoxClasses.Text));
+            XmlNode node = document.SelectSingleNode(String.Format("/Classes/Class[@id={0}]",FormPersonification.XPathLiteral(listBoxClasses.Text)));
             if(node != null)
                 document.SelectSingleNode("/Classes").RemoveChild(node);
             if(MessageBox.Show(
@@ -417,9 +417,17 @@ namespace Personification
                     txtBoxUser.Text = "";
                     return;
                 }
-                // With no class selected the node is null and AppendChild throws. The catch
-                // swallows it before the document or the list changes.
-                XmlNode node = document.SelectSingleNode(String.Format("/Classes/Class[@id='{0}']",listBoxClasses.SelectedItem));
+                // With no class selected there is no node: the user is told, and nothing changes.
+                XmlNode node = document.SelectSingleNode(String.Format("/Classes/Class[@id={0}]",FormPersonification.XPathLiteral(listBoxClasses.Text)));
+                if(node == null)
+                {
+                    MessageBox.Show(
+                        Localizing.Translator.resMan.GetString("ClassNotSelected", Localizing.Translator.currentCulture),
+                        "Personificattion.Admin",
+                        MessageBoxButtons.OK,
+                        MessageBoxIcon.Asterisk);
+                    return;
+                }
                 XmlElement elem = document.CreateElement("User");
                 XmlAttribute attr = document.CreateAttribute("name");
                 attr.Value = txtBoxUser.Text;
@@ -452,9 +460,8 @@ namespace Personification
                             Directory.CreateDirectory(destFolder);
                         string templatesFolder = FormPersonification.dataPath + "\\" + lang + "\\" + ver + "\\Copybooks" + "\\Templates";
                         DirectoryInfo dir = new DirectoryInfo(templatesFolder);
-                        // A missing Templates folder throws here. The empty catch below swallows
-                        // it, so the XML entry and any folders made so far stay.
-                        FileInfo[] files = dir.GetFiles();
+                        // A version with no Templates folder gets an empty copybook folder.
+                        FileInfo[] files = dir.Exists ? dir.GetFiles() : new FileInfo[0];
                         foreach(FileInfo file in files)
                         {
                             File.Copy(file.FullName,destFolder + file.Name,true); 
@@ -476,9 +483,9 @@ namespace Personification
                 MessageBoxButtons.YesNo, 
                 MessageBoxIcon.Question) == DialogResult.Yes)
             {
-                XmlNode user = document.SelectSingleNode(String.Format(@"/Classes/Class[@id='{0}']/User[@name='{1}']",listBoxClasses.Text,listBoxUsers.Text));
+                XmlNode user = document.SelectSingleNode(String.Format(@"/Classes/Class[@id={0}]/User[@name={1}]",FormPersonification.XPathLiteral(listBoxClasses.Text),FormPersonification.XPathLiteral(listBoxUsers.Text)));
                 if(user != null)
-                    document.SelectSingleNode(String.Format(@"/Classes/Class[@id='{0}']",listBoxClasses.Text)).RemoveChild(user); 
+                    document.SelectSingleNode(String.Format(@"/Classes/Class[@id={0}]",FormPersonification.XPathLiteral(listBoxClasses.Text))).RemoveChild(user); 
                 #region Temporary storage
                 string[] langs = new string[]{"uk","ru","en"};
                 foreach(string lang in langs)

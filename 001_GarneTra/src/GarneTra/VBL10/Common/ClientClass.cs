@@ -106,7 +106,8 @@ namespace GarneTra.VBL10.Common
             try
             {
                 // A new TcpClient is made for every connect, because a TcpClient that has been
-                // closed or has failed cannot connect again.
+                // closed or has failed cannot connect again; the earlier one is closed first.
+                server.Close();
                 server = new TcpClient();
                 server.Connect(ServerIP, port);
                 connectionStream = new NetworkStream(server.Client);
@@ -287,12 +288,13 @@ namespace GarneTra.VBL10.Common
             // ShowDialog blocks until the worker finishes and CloseDialog closes the form, and
             // Result is read only after that.
             _frmConnection.ShowDialog();
+            _frmConnection.Dispose();
 
             if (!_frmConnection.Result)
             {
                 if (!backgroundWorker.IsBusy)
                     if (MessageBox.Show("Відсутній зв'язок з сервером, або сервер зайнятий\nСпробувати ще раз?", "Проблема зв'язку з сервером", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
-                        this.IsXmlAvailable(message);
+                        return this.IsXmlAvailable(message);
 
                 return false;
             }
@@ -313,6 +315,7 @@ namespace GarneTra.VBL10.Common
             // message is sent.
             backgroundWorker.RunWorkerAsync(structure);
             _frmConnection.ShowDialog();
+            _frmConnection.Dispose();
 
             if (!_frmConnection.Result)
             {

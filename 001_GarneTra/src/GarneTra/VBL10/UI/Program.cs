@@ -50,7 +50,7 @@ namespace GarneTra.VBL10.UI
                 }
                 // The executing assembly location gets backslashes so it can match the module file
                 // name format; other processes are returned only when this comparison holds.
-                if (Assembly.GetExecutingAssembly().Location.Replace("/", @"\") == current.MainModule.FileName)
+                if (Assembly.GetExecutingAssembly().Location.Replace("/", @"\") == process.MainModule.FileName)
                 {
                     return process;
                 }

@@ -45,6 +45,7 @@ namespace GarneTra.VBL10.Common
         {
             try
             {
+                server.Close();
                 server = new TcpClient();
                 server.Connect(ServerIP, port);
 
@@ -182,6 +183,7 @@ namespace GarneTra.VBL10.Common
             _frmConnection =  new UI.frmConnection();
              backgroundWorker.RunWorkerAsync(arg);
              _frmConnection.ShowDialog();
+             _frmConnection.Dispose();
              if (!_frmConnection.Result)
              {
                  // The retry prompt appears only once the worker has finished; calling
@@ -207,6 +209,7 @@ namespace GarneTra.VBL10.Common
             _frmConnection = new UI.frmConnection();
             backgroundWorker.RunWorkerAsync(arg);
             _frmConnection.ShowDialog();
+            _frmConnection.Dispose();
             if (!_frmConnection.Result)
             {
                 if (!backgroundWorker.IsBusy)
