@@ -56,9 +56,9 @@ namespace Tests
             frmMain.Class = "5-А";
             frmMain.user = "Іван";
             var document = new CopybookDocument();
-            document.SaveAns1("answer.txt", "перша%20відповідь%21");
+            document.SaveAns("answer.txt", "перша%20відповідь%21");
             Assert.Equal("перша відповідь%21", File.ReadAllText(Path.Combine(swf, "answer.txt")));
-            document.SaveAns1("answer.txt", "друга");
+            document.SaveAns("answer.txt", "друга");
             Assert.Equal("друга", File.ReadAllText(Path.Combine(swf, "answer.txt")));
         }
     }

@@ -112,7 +112,7 @@ namespace GarneTra.VBL10.UI
         private void ShowCopybook(string copybook)
         {
             treeCopybook.Nodes.Clear();
-            DirectoryInfo di = new DirectoryInfo(new CopybookDocument().GetUserCopybookPath1(Class, user));
+            DirectoryInfo di = new DirectoryInfo(new CopybookDocument().GetUserCopybookPath(Class, user));
             foreach (FileInfo fi in di.GetFiles())
             {
                 if ((fi.Extension != ".xml" && fi.Extension != ".htm" && fi.Extension != ".html") || fi.Name == "content.html")

@@ -47,16 +47,16 @@ namespace GarneTra.VBL10.ObjectModel
             base.ProcessDocument();
         }
         //метод поиска файла закладок с учетом логина
-        public string GetUserCopybookPath1(string userclass, string username)
+        public string GetUserCopybookPath(string userclass, string username)
         {
             return (frmMain.RegistryPath + frmMain.CopybookPath + "Copybooks\\"
                     + userclass + "\\" + username + "_Copybook\\");
         }
 
         // метод для cохранения данных о ответе учащегося в XML-файле
-        public void SaveAns1(string sFile, string sAns)
+        public void SaveAns(string sFile, string sAns)
         {
-            // This path has an extra "\\" before Copybooks, unlike GetUserCopybookPath1, and
+            // This path has an extra "\\" before Copybooks, unlike GetUserCopybookPath, and
             // Windows treats the doubled separator as a single one. The swf folder must already
             // exist, or CreateText throws.
             string f = frmMain.RegistryPath + frmMain.CopybookPath + "\\Copybooks\\" + frmMain.Class + "\\" + frmMain.user
