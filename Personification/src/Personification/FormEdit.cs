@@ -271,21 +271,17 @@ namespace Personification
             
 			if(FormPersonification.classes.Count != 0)
             {
-                string Copybook_class;
                 foreach(string  copybook_class in  FormPersonification.classes)
                 {
-                    Copybook_class = copybook_class;
-                    listBoxClasses.Items.Add(Copybook_class);
+                    listBoxClasses.Items.Add(copybook_class);
                 }
                 foreach(string  copybook_user in  FormPersonification.users)
                 {
-                    string Copybook_user = copybook_user;
-                    listBoxUsers.Items.Add(Copybook_user); 
+                    listBoxUsers.Items.Add(copybook_user); 
                 }
-                foreach(String copibook_fileName in  FormPersonification.fileNames)
+                foreach(String copybook_fileName in  FormPersonification.fileNames)
                 {
-                    string Copibook_fileName = copibook_fileName;
-                    listBoxLessons.Items.Add(Copibook_fileName);
+                    listBoxLessons.Items.Add(copybook_fileName);
                 }
                 // Selecting the first class fires listBoxClasses_SelectedIndexChanged, which
                 // replaces the users and lessons just loaded with those of that class.

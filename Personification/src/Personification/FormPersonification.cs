@@ -578,7 +578,7 @@ namespace Personification
 			// window, which gets message 10002.
 			if (Environment.GetCommandLineArgs().Length == 2 && Environment.GetCommandLineArgs()[1].Length != 0){
 				IntPtr handle = Win32.FindWindow(null, Environment.GetCommandLineArgs()[1]);
-				int bResult1 = Win32.PostMessage(handle, 10002, 0, 0);
+				Win32.PostMessage(handle, 10002, 0, 0);
 			}
 
 			this.Close();
@@ -593,16 +593,14 @@ namespace Personification
 		private void comboClass_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			comboUsers.Items.Clear();
-			StringCollection users_temp = FormPersonification.GetUsers(comboClass.Text);
-			foreach(string itm in users_temp)
+			foreach(string itm in GetUsers(comboClass.Text))
 				comboUsers.Items.Add(itm);
 		}
 
 		private void comboUsers_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			comboLessons.Items.Clear();
-			StringCollection fileNames_temp = GetLessons(comboClass.Text, comboUsers.Text);
-			foreach(string itm in fileNames_temp)
+			foreach(string itm in GetLessons(comboClass.Text, comboUsers.Text))
 				comboLessons.Items.Add(itm);
 		}
 

@@ -73,7 +73,7 @@ namespace GarneTra.VBL10.ObjectModel
             }
             finally
             {
-                if (SWF != null) ((IDisposable)SWF).Dispose();
+                if (SWF != null) SWF.Dispose();
             }
         }
     }
