@@ -65,7 +65,7 @@ namespace GarneTra.VBL10.UI
         public static void HandleRunningInstance(Process instance)
         {
             // The value 3 maximizes the window before it is brought to the front.
-            ShowWindowAsync(instance.MainWindowHandle, WS_SHOWMAXIMIZED);
+            ShowWindowAsync(instance.MainWindowHandle, SW_SHOWMAXIMIZED);
             SetForegroundWindow(instance.MainWindowHandle);
         }
 
@@ -75,6 +75,6 @@ namespace GarneTra.VBL10.UI
         [DllImport("User32.dll")]
         private static extern bool SetForegroundWindow(IntPtr hWnd);
 
-        private const int WS_SHOWMAXIMIZED = 3;
+        private const int SW_SHOWMAXIMIZED = 3;
     }
 }
